@@ -29,8 +29,10 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
 			int port;
             int module9063Index;
 			// With arguments, args[0] is the service URI (its port is parsed out), args[1] the
-			// parent window handle and args[2] the client port. args[3] and args[4] are also read
-			// further down, so at least five arguments are expected.
+			// parent window handle, args[2] the client port and args[3] the module index. args[4]
+			// is also read further down, so five arguments are expected. Without arguments the
+			// module index is 0.
+            int moduleIndex = args.Length > 3 ? Convert.ToInt32(args[3]) : 0;
 			if (args.Length >= 3)
 			{
                 port = LVTcpBase.ParseURIPort(args[0]);
@@ -60,15 +62,15 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
 			}
 
             // PHasorModuleForm Index ime
-            ((LVPhasorModuleForm)phasorEms.ModuleForm).SetModule9063Index(Convert.ToInt32(args[3]));
+            ((LVPhasorModuleForm)phasorEms.ModuleForm).SetModule9063Index(moduleIndex);
 
             // Set du module index dans phasorEMS
-            phasorEms.SetModule9063Index(Convert.ToInt32(args[3]));
+            phasorEms.SetModule9063Index(moduleIndex);
 
-            // The DAI controller is picked by the same index as args[3]. In standalone mode the
+            // The DAI controller is picked by the same module index. In standalone mode the
             // form has no parent window to list it, so it is shown in the taskbar.
             LVEmsDaiController daiController =
-                (LVEmsDaiController)phasorEms.AcqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), Convert.ToInt32(args[3]));
+                (LVEmsDaiController)phasorEms.AcqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), moduleIndex);
             if (daiController.GetConnectionMode() == ModuleConnectionMode.Standalone)
             {
                 phasorEms.ModuleForm.ShowInTaskbar = true;

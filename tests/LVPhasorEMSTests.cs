@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using RaltaLia.Instruments.LVPhasor;
+using RaltaLia.LVDacEms.Acq;
+using RaltaLia.LVDacEms.LVEmsCommon;
+using RaltaLia.LVDacEms.LVPhasorEms;
+using Xunit;
+
+namespace RaltaLia.Tests
+{
+    /// <summary>
+    /// Each test starts the program through its Main, as the parent program does, on a module index
+    /// of its own, against the stand-in service run in this process; it closes the window at the end.
+    /// </summary>
+    public class LVPhasorEMSTests : IDisposable
+    {
+        private const int ServicePort = 9265;
+        private static readonly string ValuesFile = Path.GetTempFileName();
+        private static readonly StringWriter ServiceConsole = new StringWriter();
+        private static readonly TextWriter ServiceOutput = TextWriter.Synchronized(ServiceConsole);
+        private static readonly string[] ChannelNames = { "E1", "E2", "E3", "E4", "I1", "I2", "I3", "I4" };
+        private static int sLastIndex;
+
+        protected int mIndex = ++sLastIndex;
+        protected Thread mMain;
+        protected LVPhasor mApp;
+
+        static LVPhasorEMSTests()
+        {
+            WriteValues(0);
+            Console.SetOut(ServiceOutput);
+            AcqService.Serve(ValuesFile, ModuleConnectionMode.Integrated, ServicePort);
+        }
+
+        public LVPhasorEMSTests()
+        {
+            LVPhasor previous = LVPhasor.GetApp();
+            string[] args = { "tcp://localhost:" + ServicePort + "/LVDacEmsAcq.rem", "0", (9300 + mIndex).ToString(), mIndex.ToString(), "0" };
+            MethodInfo main = typeof(LVPhasorEMSModule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            mMain = new Thread(() => main.Invoke(null, new object[] { args }));
+            mMain.SetApartmentState(ApartmentState.STA);
+            mMain.Start();
+            WaitFor(() => LVPhasor.GetApp() != previous);
+            mApp = LVPhasor.GetApp();
+            WaitFor(() => Shown("E1") != null);
+        }
+
+        public void Dispose()
+        {
+            if (mMain.IsAlive)
+            {
+                mApp.MainForm.BeginInvoke(new MethodInvoker(mApp.MainForm.Close));
+                Assert.True(mMain.Join(10000));
+            }
+        }
+
+        #region The values
+
+        [Fact]
+        public void FrameOfTheServiceReachesTheValuesOfEachChannel()
+        {
+            WriteValues(0.5f);
+            WaitFor(() => Shown("I4") == Expected(7, 0.5f));
+            for (int i = 0; i < 8; i++)
+                Assert.Equal(Expected(i, 0.5f), Shown(ChannelNames[i]));
+        }
+
+        [Fact]
+        public void EmptyBatchLeavesTheShownValues()
+        {
+            Type phasorData = typeof(LVPhasorEMSModule).Assembly.GetType("RaltaLia.LVDacEms.LVPhasorEms.PhasorData");
+            LVBasicAcqDataProvider provider = (LVBasicAcqDataProvider)mApp.AcqFactory.GetMultiInstanceOf(typeof(LVBasicAcqDataProvider), mIndex);
+            string shown = Shown("E1");
+            provider.InitDataReception(phasorData, mIndex, 0);
+            WriteValues(2);
+            Thread.Sleep(1000);
+            Assert.Equal(shown, Shown("E1"));
+
+            // The acquisition goes on after the empty batches.
+            provider.InitDataReception(phasorData, mIndex, 1);
+            WaitFor(() => Shown("E1") != shown);
+            Assert.Equal(Expected(0, 2), Shown("E1"));
+        }
+
+        [Fact]
+        public void ClosingTheWindowDisposesTheModuleAndStopsItsAcquisitionThread()
+        {
+            Thread acquisition = (Thread)Field(Field(mApp.Module, "acqClient"), "mThread");
+            Assert.True(acquisition.IsAlive);
+            mApp.MainForm.BeginInvoke(new MethodInvoker(mApp.MainForm.Close));
+            Assert.True(mMain.Join(10000));
+            Assert.False(acquisition.IsAlive);
+        }
+
+        #endregion The values
+
+        #region Helpers
+
+        /// <summary>
+        /// Writes the values file: channel i at 50 + i + shift Hz, 10 (i + 1) + shift V or A and
+        /// 30 i + shift degrees.
+        /// </summary>
+        private static void WriteValues(float shift)
+        {
+            File.WriteAllLines(ValuesFile, Enumerable.Range(0, 8).Select(i => string.Format(
+                System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}", 50 + i + shift, 10 * (i + 1) + shift, 30 * i + shift)));
+        }
+
+        private static string Expected(int i, float shift)
+        {
+            return string.Format("{0} {1:F2} Hz {2:F2} {3} {4:F1}°", ChannelNames[i], 50 + i + shift,
+                10 * (i + 1) + shift, i < 4 ? "V" : "A", 30 * i + shift);
+        }
+
+        /// <summary>
+        /// The row of a channel in the window's values, or null when it is not listed.
+        /// </summary>
+        private string Shown(string channel)
+        {
+            ListView values = (ListView)Field(mApp.MainForm, "mValues");
+            return (string)mApp.MainForm.Invoke(new Func<string>(() =>
+            {
+                ListViewItem item = values.Items[channel];
+                return item == null ? null : string.Join(" ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+            }));
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+                Thread.Sleep(100);
+        }
+
+        #endregion Helpers
+    }
+}
