@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -98,7 +99,95 @@ namespace RaltaLia.Tests
 
         #endregion The values
 
+        #region The settings and the DAI controller
+
+        [Fact]
+        public void OpeningTheWindowWritesTheWholeState()
+        {
+            Assert.Equal(new[] { "GetConnectionMode() = Integrated", "SetPhasorRef(0)" }.Concat(Inputs("On", "On", "On", "On", "On", "On", "On", "On")), Commands());
+        }
+
+        [Fact]
+        public void ChannelAndReferenceChangesReachTheControllerByTheRules()
+        {
+            CheckBox[] boxes = (CheckBox[])Field(mApp.MainForm, "mChannelBoxes");
+            ComboBox reference = ((ComboBox[])Field(mApp.MainForm, "mLists"))[2];
+            int before = Commands().Length;
+            OnUi(() => boxes[1].Checked = false);
+            // A reference change re-sends all eight inputs, then forces the reference On.
+            OnUi(() => reference.SelectedItem = LVPhasorSettings.RefPhasor.Channel2E2);
+            // The reference channel stays On.
+            OnUi(() => boxes[1].Checked = true);
+            OnUi(() => boxes[1].Checked = false);
+            Assert.Equal(new[] { "SetPhasorInput(1, Off)", "SetPhasorRef(1)" }
+                .Concat(Inputs("On", "Off", "On", "On", "On", "On", "On", "On"))
+                .Concat(new[] { "SetPhasorInput(1, On)", "SetPhasorInput(1, On)", "SetPhasorInput(1, On)" }), Commands().Skip(before));
+
+            // A channel set Off is not listed.
+            WaitFor(() => Shown("E2") == null);
+            Assert.Null(Shown("E2"));
+            Assert.NotNull(Shown("E3"));
+        }
+
+        [Fact]
+        public void DivisionChangeSendsNothingToTheController()
+        {
+            ComboBox[] lists = (ComboBox[])Field(mApp.MainForm, "mLists");
+            int before = Commands().Length;
+            OnUi(() => lists[0].SelectedItem = LVPhasorSettings.VoltDiv.V100);
+            OnUi(() => lists[1].SelectedItem = LVPhasorSettings.CurrentDiv.mA1000);
+            Assert.Equal(LVPhasorSettings.VoltDiv.V100, Settings[LVPhasorSettings.Setting.VoltDiv].Value);
+            Assert.Equal(LVPhasorSettings.CurrentDiv.mA1000, Settings[LVPhasorSettings.Setting.CurrentDiv].Value);
+            Assert.Equal(before, Commands().Length);
+        }
+
+        [Fact]
+        public void ControllerThatThrowsIsTracedAndTheProgramRuns()
+        {
+            StringWriter trace = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(trace);
+            Trace.Listeners.Add(listener);
+            // The DAI refuses a reference outside its inputs 0-7.
+            OnUi(() => Settings[LVPhasorSettings.Setting.RefPhasor].Value = (LVPhasorSettings.RefPhasor)8);
+            Trace.Listeners.Remove(listener);
+            Assert.Contains("0-7", trace.ToString());
+
+            WriteValues(3);
+            WaitFor(() => Shown("E1") == Expected(0, 3));
+            Assert.Equal(Expected(0, 3), Shown("E1"));
+        }
+
+        #endregion The settings and the DAI controller
+
         #region Helpers
+
+        private LVPhasorSettings Settings
+        {
+            get { return (LVPhasorSettings)mApp.Module.Settings; }
+        }
+
+        private void OnUi(Action action)
+        {
+            mApp.MainForm.Invoke(action);
+        }
+
+        /// <summary>
+        /// The commands that the DAI controller of this test's module printed.
+        /// </summary>
+        private string[] Commands()
+        {
+            string prefix = "module " + mIndex + ": ";
+            lock (ServiceOutput)
+            {
+                return ServiceConsole.ToString().Split('\n').Where(l => l.StartsWith(prefix))
+                    .Select(l => l.Substring(prefix.Length).TrimEnd('\r')).ToArray();
+            }
+        }
+
+        private static string[] Inputs(params string[] states)
+        {
+            return states.Select((state, i) => "SetPhasorInput(" + i + ", " + state + ")").ToArray();
+        }
 
         /// <summary>
         /// Writes the values file: channel i at 50 + i + shift Hz, 10 (i + 1) + shift V or A and
