@@ -1,14 +1,20 @@
 // STAND-IN: the acquisition service, another program that runs the DAI and its hardware, is not
 // rebuilt. This console program publishes a factory of stand-in DAI controllers and data providers
-// (LVEmsDaiController.cs, LVBasicAcqDataProvider.cs) for the module to reach.
+// (LVEmsDaiController.cs, LVBasicAcqDataProvider.cs) for the module to reach. Standing in for the
+// parent program too, it saves a running module's settings to an XML file and restores them.
 //   AcqService serve VALUES_FILE Standalone|Integrated PORT...
+//   AcqService save MODULE_URI FILE
+//   AcqService restore MODULE_URI FILE DAI_VERSION
 using System;
 using System.Collections;
+using System.IO;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
+using System.Xml.Serialization;
 using RaltaLia.AcqInterfaces;
+using RaltaLia.Instruments.LVPhasor;
 using RaltaLia.LVDacEms.LVEmsCommon;
 
 namespace RaltaLia.LVDacEms.Acq
@@ -63,6 +69,25 @@ namespace RaltaLia.LVDacEms.Acq
     {
         static void Main(string[] args)
         {
+            if (args[0] != "serve")
+            {
+                ChannelServices.RegisterChannel(new TcpClientChannel(), false);
+                LVPhasorModule module = (LVPhasorModule)Activator.GetObject(typeof(LVPhasorModule), args[1]);
+                XmlSerializer serializer = new XmlSerializer(typeof(LVPhasorEmsSerializable));
+                LVPhasorEmsSerializable settings = new LVPhasorEmsSerializable();
+                if (args[0] == "save")
+                {
+                    module.GetSettings(ref settings);
+                    using (StreamWriter writer = new StreamWriter(args[2]))
+                        serializer.Serialize(writer, settings);
+                }
+                else
+                {
+                    using (StreamReader reader = new StreamReader(args[2]))
+                        module.SetSettings((LVPhasorEmsSerializable)serializer.Deserialize(reader), args[3]);
+                }
+                return;
+            }
             int[] ports = new int[args.Length - 3];
             for (int i = 0; i < ports.Length; i++)
                 ports[i] = int.Parse(args[i + 3]);

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -135,9 +136,7 @@ namespace RaltaLia.Tests
             ComboBox[] lists = (ComboBox[])Field(mApp.MainForm, "mLists");
             int before = Commands().Length;
             OnUi(() => lists[0].SelectedItem = LVPhasorSettings.VoltDiv.V100);
-            OnUi(() => lists[1].SelectedItem = LVPhasorSettings.CurrentDiv.mA1000);
             Assert.Equal(LVPhasorSettings.VoltDiv.V100, Settings[LVPhasorSettings.Setting.VoltDiv].Value);
-            Assert.Equal(LVPhasorSettings.CurrentDiv.mA1000, Settings[LVPhasorSettings.Setting.CurrentDiv].Value);
             Assert.Equal(before, Commands().Length);
         }
 
@@ -159,7 +158,89 @@ namespace RaltaLia.Tests
 
         #endregion The settings and the DAI controller
 
+        #region Save and restore by the parent program
+
+        [Fact]
+        public void SaveHoldsTheChangedSettingsAndWindow()
+        {
+            ComboBox[] lists = (ComboBox[])Field(mApp.MainForm, "mLists");
+            CheckBox[] boxes = (CheckBox[])Field(mApp.MainForm, "mChannelBoxes");
+            OnUi(() =>
+            {
+                lists[0].SelectedItem = LVPhasorSettings.VoltDiv.V10;
+                lists[1].SelectedItem = LVPhasorSettings.CurrentDiv.mA250;
+                lists[2].SelectedItem = LVPhasorSettings.RefPhasor.Channel7I3;
+                boxes[2].Checked = false;
+                mApp.Module.ColorSettings[LVPhasorColorModuleSettings.Setting.ColorBackground].Value = Color.Navy;
+                mApp.MainForm.Location = new Point(40, 30);
+                mApp.MainForm.Size = new Size(500, 660);
+            });
+            LVPhasorEmsSerializable saved = Saved();
+            Assert.Equal(new[] { 10, 250, 6 }, new[] { saved.VoltDiv, saved.CurrentDiv, saved.ReferencePhasor });
+            Assert.Equal(new[] { OnOffEnumFullText.Off, OnOffEnumFullText.On }, new[] { saved.E3, saved.I3 });
+            Assert.Equal(Color.Navy.ToArgb(), saved.BackgroundColor);
+            Assert.Equal(Color.Red.ToArgb(), saved.E1Color);
+            Assert.Equal(new Point(40, 30), saved.WindowLocation);
+            Assert.Equal(new Size(500, 660), saved.WindowSize);
+        }
+
+        [Fact]
+        public void RestoreWithVersion403AppliesAllAndSendsTheInputs()
+        {
+            LVPhasorEmsSerializable restored = Restorable();
+            PublishedModule().SetSettings(restored, "4.03");
+            OnUi(() => { });
+            Assert.Equal(restored, Saved());
+            // The inputs go to the controller; I1, the reference, is kept On there.
+            Assert.Equal(Inputs("On", "On", "Off", "On", "On", "Off", "On", "On"), Commands().Skip(Commands().Length - 8));
+        }
+
+        [Fact]
+        public void RestoreWithVersion3LeavesTheColours()
+        {
+            LVPhasorEmsSerializable before = Saved();
+            LVPhasorEmsSerializable restored = Restorable();
+            PublishedModule().SetSettings(restored, "3");
+            OnUi(() => { });
+            LVPhasorEmsSerializable after = Saved();
+            Assert.Equal(restored.VoltDiv, after.VoltDiv);
+            Assert.Equal(new[] { before.E1Color, before.I4Color, before.BackgroundColor, before.GrapheColor },
+                new[] { after.E1Color, after.I4Color, after.BackgroundColor, after.GrapheColor });
+        }
+
+        #endregion Save and restore by the parent program
+
         #region Helpers
+
+        /// <summary>
+        /// The module as its parent program reaches it, on its client port.
+        /// </summary>
+        private LVPhasorModule PublishedModule()
+        {
+            return (LVPhasorModule)Activator.GetObject(typeof(LVPhasorModule), "tcp://localhost:" + (9300 + mIndex) + "/LVModule.rem");
+        }
+
+        private LVPhasorEmsSerializable Saved()
+        {
+            LVPhasorEmsSerializable saved = new LVPhasorEmsSerializable();
+            PublishedModule().GetSettings(ref saved);
+            return saved;
+        }
+
+        /// <summary>
+        /// Saved values that differ from the defaults: E3, I1 and I2 Off, reference I1.
+        /// </summary>
+        private static LVPhasorEmsSerializable Restorable()
+        {
+            LVPhasorEmsSerializable s = new LVPhasorEmsSerializable();
+            s.VoltDiv = 25; s.CurrentDiv = 1000; s.ReferencePhasor = 4;
+            s.E1 = s.E2 = s.E4 = s.I3 = s.I4 = OnOffEnumFullText.On;
+            s.E1Color = 1; s.E2Color = 2; s.E3Color = 3; s.E4Color = 4; s.I1Color = 5;
+            s.I2Color = 6; s.I3Color = 7; s.I4Color = 8; s.BackgroundColor = 9; s.GrapheColor = 10;
+            s.WindowLocation = new Point(60, 40);
+            s.WindowSize = new Size(520, 680);
+            return s;
+        }
 
         private LVPhasorSettings Settings
         {

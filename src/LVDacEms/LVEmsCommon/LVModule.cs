@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Windows.Forms;
@@ -63,7 +64,8 @@ namespace RaltaLia.LVDacEms.LVEmsCommon
         #region Public Methods
 
         /// <summary>
-        /// Opens the client port, then initializes the acquisition.
+        /// Opens the client port and publishes the module there as LVModule.rem, for its parent
+        /// program; then initializes the acquisition.
         /// </summary>
         public void Initialize()
         {
@@ -72,14 +74,16 @@ namespace RaltaLia.LVDacEms.LVEmsCommon
             properties["port"] = mClientPort;
             mChannel = new TcpChannel(properties, null, null);
             ChannelServices.RegisterChannel(mChannel, false);
+            RemotingServices.Marshal(this, "LVModule.rem");
             InitializeAcq();
         }
 
         /// <summary>
-        /// Closes the client port.
+        /// Takes the module down from the client port and closes it.
         /// </summary>
         public virtual void Dispose()
         {
+            RemotingServices.Disconnect(this);
             ChannelServices.UnregisterChannel(mChannel);
         }
 
