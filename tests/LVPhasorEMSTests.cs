@@ -41,7 +41,8 @@ namespace RaltaLia.Tests
         public LVPhasorEMSTests()
         {
             LVPhasor previous = LVPhasor.GetApp();
-            string[] args = { "tcp://localhost:" + ServicePort + "/LVDacEmsAcq.rem", "0", (9300 + mIndex).ToString(), mIndex.ToString(), "0" };
+            // The optional fifth argument is left out.
+            string[] args = { "tcp://localhost:" + ServicePort + "/LVDacEmsAcq.rem", "0", (9300 + mIndex).ToString(), mIndex.ToString() };
             MethodInfo main = typeof(LVPhasorEMSModule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             mMain = new Thread(() => main.Invoke(null, new object[] { args }));
             mMain.SetApartmentState(ApartmentState.STA);

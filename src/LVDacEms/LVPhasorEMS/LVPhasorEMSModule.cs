@@ -29,9 +29,8 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
 			int port;
             int module9063Index;
 			// With arguments, args[0] is the service URI (its port is parsed out), args[1] the
-			// parent window handle, args[2] the client port and args[3] the module index. args[4]
-			// is also read further down, so five arguments are expected. Without arguments the
-			// module index is 0.
+			// parent window handle, args[2] the client port, args[3] the module index (0 when not
+			// given) and args[4] an optional value passed on to LVPhasor.
             int moduleIndex = args.Length > 3 ? Convert.ToInt32(args[3]) : 0;
 			if (args.Length >= 3)
 			{
@@ -44,7 +43,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
                 phasorEms.ClientPort = module9063Index;
                 phasorEms.Initialize();
 
-                phasor = new RaltaLia.Instruments.LVPhasor.LVPhasor(phasorEms, args[0], args[1], Convert.ToInt32(args[4]));
+                phasor = new RaltaLia.Instruments.LVPhasor.LVPhasor(phasorEms, args[0], args[1], args.Length > 4 ? Convert.ToInt32(args[4]) : 0);
 			}
 			else
 			{
