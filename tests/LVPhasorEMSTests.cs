@@ -106,7 +106,7 @@ namespace RaltaLia.Tests
         [Fact]
         public void OpeningTheWindowWritesTheWholeState()
         {
-            Assert.Equal(new[] { "GetConnectionMode() = Integrated", "SetPhasorRef(0)" }.Concat(Inputs("On", "On", "On", "On", "On", "On", "On", "On")), Commands());
+            Assert.Equal(new[] { "GetConnectionMode() = Integrated", "SetPhasorRef(0)" }.Concat(Inputs("On", "On", "On", "On", "On", "On", "On", "On")).Concat(new[] { "SetPhasorInput(0, On)" }), Commands());
         }
 
         [Fact]
@@ -121,9 +121,12 @@ namespace RaltaLia.Tests
             // The reference channel stays On.
             OnUi(() => boxes[1].Checked = true);
             OnUi(() => boxes[1].Checked = false);
-            Assert.Equal(new[] { "SetPhasorInput(1, Off)", "SetPhasorRef(1)" }
-                .Concat(Inputs("On", "Off", "On", "On", "On", "On", "On", "On"))
-                .Concat(new[] { "SetPhasorInput(1, On)", "SetPhasorInput(1, On)", "SetPhasorInput(1, On)" }), Commands().Skip(before));
+            // It stays On when the whole state is written.
+            OnUi(() => Settings.Write());
+            string[] all = new[] { "SetPhasorRef(1)" }.Concat(Inputs("On", "Off", "On", "On", "On", "On", "On", "On")).ToArray();
+            Assert.Equal(new[] { "SetPhasorInput(1, Off)" }.Concat(all)
+                .Concat(new[] { "SetPhasorInput(1, On)", "SetPhasorInput(1, On)", "SetPhasorInput(1, On)" }).Concat(all)
+                .Concat(new[] { "SetPhasorInput(1, On)" }), Commands().Skip(before));
 
             // A channel set Off is not listed.
             WaitFor(() => Shown("E2") == null);

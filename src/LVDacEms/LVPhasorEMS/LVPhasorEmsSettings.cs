@@ -118,8 +118,8 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
         }
 
         /// <summary>
-        /// Pushes the whole state: the reference first, then each input exactly as set. Unlike the
-        /// single-setting path, it does not force the reference input On.
+        /// Pushes the whole state: the reference first, then each input as set, and then the
+        /// reference input On, as on the single-setting path.
         /// </summary>
         public override void Write()
         {
@@ -138,6 +138,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
             daiController.SetPhasorInput(5, (OnOffEnumFullText)module.Settings[(int)Setting.Channel6].Value);
             daiController.SetPhasorInput(6, (OnOffEnumFullText)module.Settings[(int)Setting.Channel7].Value);
             daiController.SetPhasorInput(7, (OnOffEnumFullText)module.Settings[(int)Setting.Channel8].Value);
+            daiController.SetPhasorInput((int)module.Settings[(int)Setting.RefPhasor].Value, OnOffEnumFullText.On);
         }
         #endregion LVPhasorEmsSettings : Public methods
     }
