@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -192,8 +193,11 @@ namespace RaltaLia.Tests
         public void RestoreWithVersion403AppliesAllAndSendsTheInputs()
         {
             LVPhasorEmsSerializable restored = Restorable();
+            // On a machine whose culture uses a decimal comma.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fr-FR");
             PublishedModule().SetSettings(restored, "4.03");
             OnUi(() => { });
+            CultureInfo.DefaultThreadCurrentCulture = null;
             Assert.Equal(restored, Saved());
             // The inputs go to the controller; I1, the reference, is kept On there.
             Assert.Equal(Inputs("On", "On", "Off", "On", "On", "Off", "On", "On"), Commands().Skip(Commands().Length - 8));
@@ -281,7 +285,7 @@ namespace RaltaLia.Tests
         private static void WriteValues(float shift)
         {
             File.WriteAllLines(ValuesFile, Enumerable.Range(0, 8).Select(i => string.Format(
-                System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}", 50 + i + shift, 10 * (i + 1) + shift, 30 * i + shift)));
+                CultureInfo.InvariantCulture, "{0} {1} {2}", 50 + i + shift, 10 * (i + 1) + shift, 30 * i + shift)));
         }
 
         private static string Expected(int i, float shift)

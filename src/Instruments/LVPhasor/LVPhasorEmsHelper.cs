@@ -53,9 +53,8 @@ namespace RaltaLia.Instruments.LVPhasor
                 form.Location = phasorDeserialize.WindowLocation;
                 form.Size = phasorDeserialize.WindowSize;
 
-                // Convert.ToSingle uses the current culture, so a version like "4.03" parses
-                // differently under a culture that uses a comma as the decimal separator.
-                float version = Convert.ToSingle(daiVersion);
+                // The version is written with a dot, such as "4.03", whatever the culture.
+                float version = Convert.ToSingle(daiVersion, System.Globalization.CultureInfo.InvariantCulture);
 
                 // The stored ints are cast back to the enums, so any stored value out of range
                 // gets through unchecked.
