@@ -27,7 +27,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
 			LVPhasorEMSModule phasorEms;
             RaltaLia.Instruments.LVPhasor.LVPhasor phasor;
 			int port;
-            int module9063Index;
+            int clientPort;
 			// With arguments, args[0] is the service URI (its port is parsed out), args[1] the
 			// parent window handle, args[2] the client port, args[3] the module index (0 when not
 			// given) and args[4] an optional value passed on to LVPhasor.
@@ -35,12 +35,12 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
 			if (args.Length >= 3)
 			{
                 port = LVTcpBase.ParseURIPort(args[0]);
-                module9063Index = int.Parse(args[2]);
+                clientPort = int.Parse(args[2]);
 
                 // The remote factory is reached on the port taken from args[0], so the module and
                 // the LVPhasor app share one service.
                 phasorEms = new LVPhasorEMSModule(new IntPtr(Convert.ToInt32(args[1])), port);
-                phasorEms.ClientPort = module9063Index;
+                phasorEms.ClientPort = clientPort;
                 phasorEms.Initialize();
 
                 phasor = new RaltaLia.Instruments.LVPhasor.LVPhasor(phasorEms, args[0], args[1], args.Length > 4 ? Convert.ToInt32(args[4]) : 0);
