@@ -38,7 +38,7 @@ namespace RaltaLia.Instruments.LVPhasor
 			// without waiting. The settings are applied later, on the UI thread.
 			if (LVPhasor.GetApp().MainForm.InvokeRequired)
 			{ //On passe de l'exterieur
-				((LVPhasorModuleForm)LVPhasor.GetApp().MainForm).BeginInvoke(
+				LVPhasor.GetApp().MainForm.BeginInvoke(
 					new MethodInvoker_AssignValuesToSettings(this.AssignValuesToSettings),
 					new object[] { phasorDeserialize, daiVersion });
 			}

@@ -121,7 +121,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
         /// </summary>
         public override void GetSettings(ref LVPhasorEmsSerializable phasorSerialize)
         {
-            LVPhasorEmsHelper helper = new LVPhasorEmsHelper(ref phasorSerialize);
+            new LVPhasorEmsHelper(ref phasorSerialize);
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
         /// </summary>
         public override void SetSettings(LVPhasorEmsSerializable phasorDeserialize, string daiVersion)
         {
-            LVPhasorEmsHelper helper = new LVPhasorEmsHelper(phasorDeserialize, daiVersion);
+            new LVPhasorEmsHelper(phasorDeserialize, daiVersion);
         }
 
         public override void StartInstrument(Type instrument)
@@ -193,10 +193,6 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
          */
         protected void UpdateData(LVAcqData[] aData)
         {
-            // On Récupère l'instance du module
-            LVPhasorSettings settings =
-                (LVPhasorSettings)LVPhasor.GetApp().Module.Settings;
-
             // An empty batch leaves curvePoints at the previous frame. Only the first frame of a
             // batch is displayed.
             if (aData == null || aData.Length == 0)
