@@ -49,7 +49,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
 			{
                 // Without arguments the module uses fixed ports 9170 and 9165 and no parent
                 // window.
-                phasorEms = new LVPhasorEMSModule(new IntPtr(0),
+                phasorEms = new LVPhasorEMSModule(IntPtr.Zero,
                     9170);
                 phasorEms.Initialize();
 

@@ -58,7 +58,7 @@ namespace RaltaLia.LVDacEms.LVPhasorEms
         unsafe private float[] GetData(int channel)
         {
             float value = 0f;
-            short size = 3;
+            short size = NBR_DATA;
             float[] data = new float[size];
             // 8 = nbr de canaux max
             if (channel < 8)
